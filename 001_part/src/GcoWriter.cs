@@ -1,0 +1,10 @@
+// The writer block that GetWriter allocates as five 8-byte fields; the first holds the inner
+// writer, 0 while there is none.
+internal struct GcoWriter
+{
+    internal long inner;
+    internal long field1;
+    internal long field2;
+    internal long field3;
+    internal long field4;
+}
