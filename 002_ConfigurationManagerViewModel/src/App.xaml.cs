@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ConfigurationManager.View
+    {
+    public partial class App : Application
+        {
+        }
+    }
