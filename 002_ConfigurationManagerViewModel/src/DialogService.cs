@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Markup;
 
 namespace ConfigurationManager.Services
     {
@@ -25,6 +26,9 @@ namespace ConfigurationManager.Services
                 type = type.BaseType;
                 }
             Window window = (Window)Activator.CreateInstance (viewType);
+            // A view with no code-behind of its own is loaded here; one that is loaded already
+            // ignores the second call.
+            ((IComponentConnector)window).InitializeComponent();
             window.DataContext = viewModel;
             window.Owner = Application.Current.MainWindow;
             ((INotifyPropertyChanged)viewModel).PropertyChanged += (sender, e) =>

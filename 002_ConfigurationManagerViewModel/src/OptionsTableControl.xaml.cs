@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ConfigurationManager.View
+    {
+    public partial class OptionsTableControl : UserControl
+        {
+        public OptionsTableControl()
+            {
+            InitializeComponent();
+            }
+        }
+    }
