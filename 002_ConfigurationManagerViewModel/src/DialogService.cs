@@ -42,20 +42,19 @@ namespace ConfigurationManager.Services
         public static bool? ShowOpenFileDialog (string title, ref string fileName, bool checkFileExists = true, string filter = null)
             {
             Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog();
-            dialog.Title = title;
-            dialog.FileName = fileName;
             dialog.CheckFileExists = checkFileExists;
             if (!string.IsNullOrEmpty (filter))
                 dialog.Filter = filter;
-            bool? result = dialog.ShowDialog();
-            if (result == true)
-                fileName = dialog.FileName;
-            return result;
+            return ShowFileDialog (dialog, title, ref fileName);
             }
 
         public static bool? ShowSaveFileDialog (string title, ref string fileName)
             {
-            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
+            return ShowFileDialog (new Microsoft.Win32.SaveFileDialog(), title, ref fileName);
+            }
+
+        private static bool? ShowFileDialog (Microsoft.Win32.FileDialog dialog, string title, ref string fileName)
+            {
             dialog.Title = title;
             dialog.FileName = fileName;
             bool? result = dialog.ShowDialog();
