@@ -61,8 +61,11 @@ public class DialogViewModelTests
 
         paths.SearchFile = " ";
         Assert.Equal("Specify the full name for the search path file.", paths["SearchFile"]);
+        Assert.False(paths.OKCommand.CanExecute(null));
         paths.SearchFile = folder;
         Assert.Equal("The file name entered is not valid", paths["SearchFile"]);
+        paths.UseSearchFile = false;
+        Assert.True(paths.OKCommand.CanExecute(null));
     }
 
     [Fact]
@@ -85,6 +88,7 @@ public class DialogViewModelTests
     {
         var listFile = Path.Combine(NewFolder(), "parts.lst");
         File.WriteAllText(listFile, "a.prt\nb.prt\n");
+        Assert.False(new ConfigFileListViewModel("*.prt|*.prt", "Parts", "").OKCommand.CanExecute(null));
         var list = new ConfigTemplateListViewModel("*.prt|*.prt", "Parts", listFile);
         Assert.Equal(new[] { "a.prt", "b.prt" }, list.Files);
         list.SelectedFile = "a.prt";

@@ -27,14 +27,14 @@ public class OptionsTableTests
         table.PageChanged += () => changes++;
 
         table.SetUserOptions(new UserOptions(userFile));
-        Assert.Equal(0, changes);
+        Assert.Equal(1, changes);
         Assert.Equal("Bracket", Option(definition, "General", "Title").Value);
         Assert.Equal("Lines,Arcs", Option(definition, "General", "Entities").Value);
         Assert.Equal("3", Option(definition, "General", "Version").Value);
         Assert.False(table.CanReload());
 
         Option(definition, "Mask", "Prefix").Value = "P-";
-        Assert.Equal(1, changes);
+        Assert.Equal(2, changes);
         Assert.True(table.CanReload());
 
         var stored = new UserOptions(Path.Combine(folder, "stored.xml"));

@@ -124,7 +124,7 @@ namespace ConfigurationManager.ViewModel
                 {
                 if (_okCommand == null)
                     {
-                    _okCommand = new RelayCommand (param => OnOK());
+                    _okCommand = new RelayCommand (param => OnOK(), param => (!string.IsNullOrWhiteSpace (_listFile) && Directory.Exists (Path.GetDirectoryName (_listFile))));
                     }
                 return _okCommand;
                 }

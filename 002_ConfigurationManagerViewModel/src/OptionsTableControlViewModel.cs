@@ -285,8 +285,8 @@ namespace ConfigurationManager.ViewModel
         /// </summary>
         public void SetUserOptions (IUserOptions options)
             {
-            // Suppresses PageChanged while many values change, so listeners are not raised once
-            // for each option.
+            // Suppresses PageChanged while many values change, so listeners are raised once when
+            // the load ends and not once for each option.
             _isLoading = true;
             try
                 {
@@ -329,6 +329,7 @@ namespace ConfigurationManager.ViewModel
                 {
                 _isLoading = false;
                 }
+            PageChanged?.Invoke();
             }
         #endregion
         #region Command Event Handlers

@@ -154,7 +154,7 @@ namespace ConfigurationManager.ViewModel
                 {
                 if (_okCommand == null)
                     {
-                    _okCommand = new RelayCommand (param => OnOK());
+                    _okCommand = new RelayCommand (param => OnOK(), param => (this["SearchFile"] == null));
                     }
                 return _okCommand;
                 }
