@@ -61,11 +61,11 @@ public class DialogViewModelTests
 
         paths.SearchFile = " ";
         Assert.Equal("Specify the full name for the search path file.", paths["SearchFile"]);
-        Assert.False(paths.OKCommand.CanExecute(null));
         paths.SearchFile = folder;
         Assert.Equal("The file name entered is not valid", paths["SearchFile"]);
-        paths.UseSearchFile = false;
-        Assert.True(paths.OKCommand.CanExecute(null));
+        paths.DialogResult = null;
+        paths.OKCommand.Execute(null);
+        Assert.Null(paths.DialogResult);
     }
 
     [Fact]
@@ -88,7 +88,9 @@ public class DialogViewModelTests
     {
         var listFile = Path.Combine(NewFolder(), "parts.lst");
         File.WriteAllText(listFile, "a.prt\nb.prt\n");
-        Assert.False(new ConfigFileListViewModel("*.prt|*.prt", "Parts", "").OKCommand.CanExecute(null));
+        var unnamed = new ConfigFileListViewModel("*.prt|*.prt", "Parts", "");
+        unnamed.OKCommand.Execute(null);
+        Assert.Null(unnamed.DialogResult);
         var list = new ConfigTemplateListViewModel("*.prt|*.prt", "Parts", listFile);
         Assert.Equal(new[] { "a.prt", "b.prt" }, list.Files);
         list.SelectedFile = "a.prt";

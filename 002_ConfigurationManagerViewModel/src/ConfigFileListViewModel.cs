@@ -124,7 +124,7 @@ namespace ConfigurationManager.ViewModel
                 {
                 if (_okCommand == null)
                     {
-                    _okCommand = new RelayCommand (param => OnOK(), param => (!string.IsNullOrWhiteSpace (_listFile) && Directory.Exists (Path.GetDirectoryName (_listFile))));
+                    _okCommand = new RelayCommand (param => OnOK());
                     }
                 return _okCommand;
                 }
@@ -146,6 +146,8 @@ namespace ConfigurationManager.ViewModel
 
         private void OnOK()
             {
+            if (string.IsNullOrWhiteSpace (_listFile) || !Directory.Exists (Path.GetDirectoryName (_listFile)))
+                return;
             File.WriteAllLines (_listFile, _files);
             DialogResult = true;
             }

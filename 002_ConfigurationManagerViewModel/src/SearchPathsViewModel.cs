@@ -154,7 +154,7 @@ namespace ConfigurationManager.ViewModel
                 {
                 if (_okCommand == null)
                     {
-                    _okCommand = new RelayCommand (param => OnOK(), param => (this["SearchFile"] == null));
+                    _okCommand = new RelayCommand (param => OnOK());
                     }
                 return _okCommand;
                 }
@@ -219,10 +219,13 @@ namespace ConfigurationManager.ViewModel
 
         /// <summary>
         /// Writes the list to the search file before closing, so the file matches what was shown
-        /// when the dialog is accepted.
+        /// when the dialog is accepted. While the search file name is not valid the dialog stays
+        /// open.
         /// </summary>
         private void OnOK()
             {
+            if (this["SearchFile"] != null)
+                return;
             if (_useSearchFile)
                 SaveSearchFile();
             this.DialogResult = true;
