@@ -4,7 +4,7 @@ internal partial class Module1
     {
         // GetWriter(0) creates the shared writer on first use and never clears it; flag 1 would
         // free and reset the inner writer instead.
-        var n = GetWriter(0);
+        var writer = GetWriter(0);
         // Every Unit element in the document is visited in order, but a metre or inch match ends
         // the loop at once, so the first such unit wins.
         var current = cvt.src.DocumentElement.SelectNodes("//DataContainer/Unit").GetEnumerator();
@@ -12,74 +12,73 @@ internal partial class Module1
         {
             do
             {
-                var xmlNode = ((System.Xml.XmlNode)current.Current).SelectSingleNode("Name");
-                var xmlNode2 = ((System.Xml.XmlNode)current.Current).SelectSingleNode("Prefix");
+                var nameNode = ((System.Xml.XmlNode)current.Current).SelectSingleNode("Name");
+                var prefixNode = ((System.Xml.XmlNode)current.Current).SelectSingleNode("Prefix");
                 // Missing Name or Prefix elements compare as empty, so a unit without a Prefix
                 // counts as the base unit.
-                string text2 = "";
-                string text = text2;
-                string text3 = text2;
-                if (xmlNode != null)
+                string name = "";
+                string prefix = "";
+                if (nameNode != null)
                 {
-                    text = xmlNode.InnerText;
+                    name = nameNode.InnerText;
                 }
-                if (xmlNode2 != null)
+                if (prefixNode != null)
                 {
-                    text3 = xmlNode2.InnerText;
+                    prefix = prefixNode.InnerText;
                 }
                 // Each factor converts one file unit to millimetres, e.g. centimetre gives 10, so
                 // a length of 3.5 becomes 35 mm.
-                if (text == "metre")
+                if (name == "metre")
                 {
-                    if (text3 == "")
+                    if (prefix == "")
                     {
-                        SetUnits(n, 1000.0);
+                        SetUnits(writer, 1000.0);
                     }
-                    else if (text3 == "milli")
+                    else if (prefix == "milli")
                     {
-                        SetUnits(n, 1.0);
+                        SetUnits(writer, 1.0);
                     }
-                    else if (text3 == "centi")
+                    else if (prefix == "centi")
                     {
-                        SetUnits(n, 10.0);
+                        SetUnits(writer, 10.0);
                     }
-                    else if (text3 == "micro")
+                    else if (prefix == "micro")
                     {
-                        SetUnits(n, 0.001);
+                        SetUnits(writer, 0.001);
                     }
-                    else if (text3 == "nano")
+                    else if (prefix == "nano")
                     {
-                        SetUnits(n, 1e-6);
+                        SetUnits(writer, 1e-6);
                     }
                     // An unmatched prefix still breaks out, leaving the scale as it was before
                     // this unit.
                     break;
                 }
-                if (text == "inch")
+                if (name == "inch")
                 {
-                    if (text3 == "")
+                    if (prefix == "")
                     {
-                        SetUnits(n, 25.4);
+                        SetUnits(writer, 25.4);
                     }
-                    else if (text3 == "milli")
+                    else if (prefix == "milli")
                     {
-                        SetUnits(n, 0.0254);
+                        SetUnits(writer, 0.0254);
                     }
-                    else if (text3 == "micro")
+                    else if (prefix == "micro")
                     {
-                        SetUnits(n, 2.54e-5);
+                        SetUnits(writer, 2.54e-5);
                     }
                     break;
                 }
-                if (text == "feet")
+                if (name == "feet")
                 {
-                    // One foot is 12 × 25.4 = 304.8 mm; the literal is that product as a double.
-                    SetUnits(n, 304.79999999999995);
+                    // One foot is 12 inches of 25.4 mm.
+                    SetUnits(writer, 12 * 25.4);
                     break;
                 }
                 // Any other unit name falls back to 1 and the search carries on, so a later metre
                 // or inch unit can still override it.
-                SetUnits(n, 1.0);
+                SetUnits(writer, 1.0);
             }
             while (current.MoveNext());
         }
@@ -121,22 +120,21 @@ internal partial class Module1
                 {
                     do
                     {
-                        var child = ((System.Xml.XmlNode)enumerator.Current).SelectSingleNode("AssignedDocument ");
-                        var value = child.Attributes.GetNamedItem("uidRef").InnerText;
+                        var child = ((System.Xml.XmlNode)enumerator.Current).SelectSingleNode("AssignedDocument");
                         // The assigned document is resolved through its uidRef to the element
                         // carrying the matching uid.
-                        var xmlNode = cvt_find_refnode(cvt, child);
-                        var xmlNode2 = xmlNode.SelectSingleNode("Views/DocumentDefinition/Files/DigitalFile");
+                        var document = cvt_find_refnode(cvt, child);
+                        var digitalFile = document.SelectSingleNode("Views/DocumentDefinition/Files/DigitalFile");
                         // When the document has no DigitalFile entry, the document element itself
                         // is passed on as the file.
-                        if (xmlNode2 == null)
+                        if (digitalFile == null)
                         {
-                            cvt_make_file(cvt, xmlNode, detailId);
+                            cvt_make_file(cvt, document, detailId);
                         }
                         else
                         {
-                            var node2 = cvt_find_refnode(cvt, xmlNode2);
-                            cvt_make_file(cvt, node2, detailId);
+                            var file = cvt_find_refnode(cvt, digitalFile);
+                            cvt_make_file(cvt, file, detailId);
                         }
                     }
                     while (enumerator.MoveNext());
@@ -157,20 +155,20 @@ internal partial class Module1
         return 0;
     }
 
-    internal static System.Xml.XmlNode cvt_find_refnode(CvtContext cvt, System.Xml.XmlNode n)
+    internal static System.Xml.XmlNode cvt_find_refnode(CvtContext cvt, System.Xml.XmlNode node)
     {
-        if (n == null)
+        if (node == null)
         {
             return null;
         }
-        var value = n.Attributes.GetNamedItem("uidRef");
-        if (value == null)
+        var uidRef = node.Attributes.GetNamedItem("uidRef");
+        if (uidRef == null)
         {
             return null;
         }
         // The uid is inserted into an XPath literal in single quotes; the search covers the whole
         // document and returns the first match or null.
-        return cvt.src.DocumentElement.SelectSingleNode(string.Format("//*[@uid = '{0}']", value.InnerText));
+        return cvt.src.DocumentElement.SelectSingleNode(string.Format("//*[@uid = '{0}']", uidRef.InnerText));
     }
 
     internal static unsafe GcoWriter* GetWriter(int flag)
@@ -240,8 +238,8 @@ internal partial class Module1
         }
         // One extra byte is reserved for the terminating zero written after the encoded text.
         var array = new byte[System.Text.Encoding.UTF8.GetByteCount(dotnet_str) + 1];
-        var num = (ulong)System.Text.Encoding.UTF8.GetBytes(dotnet_str, 0, dotnet_str.Length, array, 0);
-        array[(int)num] = 0;
+        var length = System.Text.Encoding.UTF8.GetBytes(dotnet_str, 0, dotnet_str.Length, array, 0);
+        array[length] = 0;
         return array;
     }
 }
