@@ -1,8 +1,8 @@
 // The writer block that GetWriter allocates as five 8-byte fields; the first holds the inner
-// writer, 0 while there is none.
-internal struct GcoWriter
+// writer, null while there is none.
+internal unsafe struct GcoWriter
 {
-    internal long inner;
+    internal GcoWriter* inner;
     internal long field1;
     internal long field2;
     internal long field3;

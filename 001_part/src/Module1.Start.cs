@@ -1,6 +1,6 @@
 internal partial class Module1
 {
-    internal static unsafe GcoWriter* agr;
+    internal static unsafe GcoWriter* sharedWriter;
 
     // Millimetres per file unit, set by cvt_make_common through SetUnits.
     internal static double units = 1.0;
@@ -78,13 +78,13 @@ internal partial class Module1
         System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)ptr);
     }
 
-    internal static unsafe GcoWriter* ahx(GcoWriter* writer)
+    internal static unsafe GcoWriter* ConstructWriter(GcoWriter* writer)
     {
         *writer = default(GcoWriter);
         return writer;
     }
 
-    internal static unsafe void ahy(GcoWriter* writer)
+    internal static unsafe void DestroyWriter(GcoWriter* writer)
     {
         // The fields own no memory, so the destructor only clears them.
         *writer = default(GcoWriter);

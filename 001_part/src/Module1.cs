@@ -174,52 +174,52 @@ internal partial class Module1
     internal static unsafe GcoWriter* GetWriter(int flag)
     {
         GcoWriter* result;
-        if (agr == null)
+        if (sharedWriter == null)
         {
             // Space for five 8-byte fields is allocated; the finally block frees it only if
             // setting up the writer threw.
             var ptr = @new(8 * 5UL);
-            var flag2 = false;
+            var constructed = false;
             try
             {
                 if (ptr != null)
                 {
-                    result = ahx((GcoWriter*)ptr);
-                    flag2 = true;
+                    result = ConstructWriter((GcoWriter*)ptr);
+                    constructed = true;
                 }
                 else
                 {
                     result = null;
-                    flag2 = true;
+                    constructed = true;
                 }
             }
             finally
             {
-                if (!flag2)
+                if (!constructed)
                 {
                     delete(ptr);
                 }
             }
-            // The first field of the shared block holds the current inner writer; 0 means none has
-            // been set.
-            agr = result;
-            *(long*)result = 0L;
+            // The first field of the shared block holds the current inner writer; null means none
+            // has been set.
+            sharedWriter = result;
+            result->inner = null;
         }
         if (flag == 1)
         {
-            result = *(GcoWriter**)agr;
+            result = sharedWriter->inner;
             if (result != null)
             {
-                ahy(result);
+                DestroyWriter(result);
                 delete(result);
             }
-            *(long*)agr = 0L;
+            sharedWriter->inner = null;
         }
-        else if (*(long*)agr != 0L)
+        else if (sharedWriter->inner != null)
         {
-            return *(GcoWriter**)agr;
+            return sharedWriter->inner;
         }
-        return agr;
+        return sharedWriter;
     }
 
     internal static unsafe int SetUnits(GcoWriter* writer, double sunits)
