@@ -251,13 +251,13 @@ namespace ConfigurationManager.ViewModel
                 {
                 if (page.CanReset)
                     {
-                    IPageItem po = options.AddPage (page.Name);
+                    IPageItem pageItem = options.AddPage (page.Name);
                     // A page whose first option is a mask file stores only that option, and also
                     // saves the mask file itself.
                     if (page.Options[0].Type == OptionType.MFile)
                         {
                         if (page.Options[0].CanReset)
-                            options.AddData (po, page.Options[0].Name, page.Options[0].CommandValue());
+                            options.AddData (pageItem, page.Options[0].Name, page.Options[0].CommandValue());
                         try
                             {
                             page.Options[0].SaveMaskFile();
@@ -272,7 +272,7 @@ namespace ConfigurationManager.ViewModel
                     foreach (ConfigPageDataModel data in page.Options)
                         {
                         if (data.IsEnabled && data.CanReset)
-                            options.AddData (po, data.Name.Trim(), data.CommandValue());
+                            options.AddData (pageItem, data.Name.Trim(), data.CommandValue());
                         }
                     }
                 }

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Input;
-using Media = System.Windows.Media;
 
 namespace ConfigurationManager.ViewModel
     {
